@@ -218,7 +218,7 @@ public class PSceneManagement : MonoBehaviour {
             // 3 spawns to reach 2.5 s.
             if(Interval_planes > Interval_planes_min)
             { 
-                Interval_planes -= 0.2f;
+                Interval_planes = Mathf.Max(Interval_planes - 0.2f, Interval_planes_min);
             }
 		    SpawnTime_planes = 0;
         }
