@@ -58,11 +58,7 @@ namespace UnityEngine
         public static void Collide(Collider2D own, Collider2D other)
         {
             if (!own.enabled || !other.enabled || !own.gameObject.activeInHierarchy || !other.gameObject.activeInHierarchy) return;
-            Collision2D collision = new Collision2D { gameObject = other.gameObject, contacts = new[] { new ContactPoint2D { otherCollider = own } } };
-            foreach (MonoBehaviour script in own.gameObject.components.OfType<MonoBehaviour>().ToArray())
-            {
-                if (script.enabled) script.Send("OnCollisionEnter2D", collision);
-            }
+            own.gameObject.Send("OnCollisionEnter2D", new Collision2D { gameObject = other.gameObject, contacts = new[] { new ContactPoint2D { otherCollider = own } } });
         }
 
         // Enabled scripts of active objects, each checked as it is reached.
@@ -137,10 +133,15 @@ namespace UnityEngine
         {
             bool wasActive = activeSelf;
             activeSelf = value;
-            if (wasActive || !activeInHierarchy) return;
+            if (!wasActive && activeInHierarchy) Send("OnEnable");
+        }
+
+        // A message to each enabled script of the object.
+        internal void Send(string message, params object[] args)
+        {
             foreach (MonoBehaviour script in components.OfType<MonoBehaviour>().ToArray())
             {
-                if (script.enabled) script.Send("OnEnable");
+                if (script.enabled) script.Send(message, args);
             }
         }
 
