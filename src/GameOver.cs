@@ -48,6 +48,9 @@ public class GameOver : MonoBehaviour {
     {
         if (LeaderboardScript.instance != null && PSceneManagement._singelton != null)
         {
+            // The score is shown at once; Update's window alone would leave an old one for up to
+            // three seconds.
+            GameObject.Find("txtScore").GetComponent<Text>().text = PSceneManagement._singelton.PlayerScore.ToString();
             LeaderboardScript.instance.updateScore(PSceneManagement._singelton.PlayerScore);
             // Thresholds are not exclusive: a score of 950 triggers 100, 300 and 900 in one pass,
             // and TriggerAchievement skips ones already unlocked.

@@ -85,11 +85,10 @@ public class LeaderboardScript : MonoBehaviour {
 		PlayGamesPlatform.InitializeInstance(config);
 
 		isAuthenticatedToGameCenter = false;
-		// The callback's result flag is ignored, so any completed sign-in attempt counts as
-		// authenticated.
+		// Only a sign-in that succeeds counts as authenticated.
 		PlayGamesPlatform.Instance.Authenticate((bool a)=> {
 			Debug.Log("GPGS: authenticate");
-			isAuthenticatedToGameCenter = true;
+			isAuthenticatedToGameCenter = a;
 			Debug.Log("GPGS: auth true");
 		});
     }
@@ -136,8 +135,9 @@ public class LeaderboardScript : MonoBehaviour {
         {
 			PlayGamesPlatform.Instance.ReportProgress (achievement, 1.0f, (bool success) => {
                 Debug.Log("Achievement successfully");
-                // Rank is saved only inside the callback, so a report that never completes is
-                // retried at the next game over.
+                // Rank is saved only when the report succeeds, so a report that fails or never
+                // completes is retried at the next game over.
+                if (!success) return;
                 achieves = SelectAchieve;
                 PlayerPrefs.SetInt("achieves", achieves);
                 PlayerPrefs.Save();

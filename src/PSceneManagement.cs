@@ -288,11 +288,11 @@ public class PSceneManagement : MonoBehaviour {
 		//Player Falling Animation
 		if(FallSpeed < SetFallSpeed)
 		{
-			FallSpeed += (SetFallSpeed/10)* Time.deltaTime;
+			FallSpeed = Mathf.Min(FallSpeed + (SetFallSpeed/10)* Time.deltaTime, SetFallSpeed);
 		}
 		else if(FallSpeed > SetFallSpeed)
 		{
-			FallSpeed -= (SetFallSpeed/2)* Time.deltaTime;
+			FallSpeed = Mathf.Max(FallSpeed - (SetFallSpeed/2)* Time.deltaTime, SetFallSpeed);
 		}
 
 		//onDrop Falling Animation
@@ -304,9 +304,9 @@ public class PSceneManagement : MonoBehaviour {
 			Falling = true;
 			SetFallSpeed = 5;
 			Destroy(Object_parachuteObj, 5);
-
-			DropParachut = false;
 		}
+		// A press is used up in its frame, also when it does nothing.
+		DropParachut = false;
 
 		//Onclick Raise, if Parachut still have parachut then stop fall speed
 		if(RaiseParachut && Falling)
@@ -319,8 +319,8 @@ public class PSceneManagement : MonoBehaviour {
 				Falling = false;
 				Parachuts -- ;
 			}
-			RaiseParachut = false;
 		}
+		RaiseParachut = false;
 
 		//Body Drop orientation rotation
 		if(Falling)

@@ -22,6 +22,8 @@ namespace GooglePlayGames
         public static PlayGamesPlatform Instance { get; private set; }
 
         bool signedIn;
+        // Cleared by a test: the connection is lost after sign-in, and reports fail.
+        public bool online = true;
         // The best score reported to each leaderboard id.
         Dictionary<string, long> bestScores = new Dictionary<string, long>();
 
@@ -39,7 +41,7 @@ namespace GooglePlayGames
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (!signedIn || board == null)
+            if (!signedIn || !online || board == null)
             {
                 callback(false);
                 return;
@@ -57,6 +59,11 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievement, double progress, Action<bool> callback)
         {
+            if (!signedIn || !online)
+            {
+                callback(false);
+                return;
+            }
             Console.WriteLine("Play Games: achievement " + achievement + " unlocked");
             callback(true);
         }

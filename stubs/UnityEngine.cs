@@ -247,6 +247,8 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Max(float a, float b) => a > b ? a : b;
+
+        public static float Min(float a, float b) => a < b ? a : b;
     }
 
     public static class Random

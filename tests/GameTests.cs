@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -114,6 +115,7 @@ public class GameTests
         Assert.Contains(" speed=3.50 ", Play(example, "wait 5"));
         Assert.DoesNotContain(lost, Engine.objects);
         Assert.Contains(" speed=5.00 ", Play(example, "wait 4"));
+        Assert.Equal(5f, PSceneManagement._singelton.FallSpeed);
         Assert.InRange(Find("PlayerCollection").transform.eulerAngles.z, 269f, 272f);
     }
 
@@ -121,12 +123,14 @@ public class GameTests
     public void Job5_RaiseWithASpareReopensTheParachuteAndUnwinds()
     {
         Example example = Start();
-        string status = Play(example, "tap btnDrop", "wait 9", "tap btnRaise");
+        // A raise with the parachute open and a drop while falling are used up: neither fires later.
+        string status = Play(example, "tap btnRaise", "tap btnDrop", "tap btnDrop", "wait 9", "tap btnRaise");
 
         Assert.Contains(" spares=1 ", status);
         Assert.Contains(" falling=False ", status);
         Assert.NotNull(Find("PlayerParachut"));
         Assert.Contains(" speed=1.00 falling=False gameover=False panel=False txtScore= x=0.00 angle=0 ", Play(example, "wait 8"));
+        Assert.Equal(1f, PSceneManagement._singelton.FallSpeed);
     }
 
     [Fact]
@@ -240,6 +244,19 @@ public class GameTests
 
         Assert.Equal(3, Count(output.ToString(), "got score"));
         Assert.Equal(1, Count(output.ToString(), "ACHIEVEMENT_ID_SCORE100"));
+    }
+
+    [Fact]
+    public void FailedAchievementReportIsTriedAgainAtTheNextGameOver()
+    {
+        Example example = Start("difficult=3");
+        example.Run("wait 0.1");
+        PlayGamesPlatform.Instance.online = false;
+        Play(example, "tap btnDrop", "wait 40", "hit Plane body", "tap btnOK");
+        PlayGamesPlatform.Instance.online = true;
+        Play(example, "tap btnDrop", "wait 40", "hit Plane body");
+
+        Assert.Equal(1, Count(output.ToString(), "ACHIEVEMENT_ID_SCORE100 unlocked"));
     }
 
     [Fact]
