@@ -190,7 +190,7 @@ public class PSceneManagement : MonoBehaviour {
 		// after 15 s if not collected.
 		if(SpawnTime_parachut > 10)
         {
-        	GameObject newParachutPick = (GameObject)Instantiate (CollectParachut,new Vector3 (0,-5,0), Quaternion.identity);
+        	GameObject newParachutPick = Instantiate (CollectParachut,new Vector3 (0,-5,0), Quaternion.identity);
         	newParachutPick.SetActive (true);
         	Destroy(newParachutPick, 15);
         	SpawnTime_parachut = 0;
@@ -244,7 +244,7 @@ public class PSceneManagement : MonoBehaviour {
             {
             	GameObject CanvasObject = GameObject.Find("Canvas");
             	PlayerScore += (long)FallSpeed;
-            	GameObject _newScoreIndicator = (GameObject)Instantiate(Display_Score, Display_Score.transform.position, Quaternion.identity);
+            	GameObject _newScoreIndicator = Instantiate(Display_Score, Display_Score.transform.position, Quaternion.identity);
             	_newScoreIndicator.transform.parent = CanvasObject.transform;
             	_newScoreIndicator.SetActive(true);
             }
@@ -298,7 +298,7 @@ public class PSceneManagement : MonoBehaviour {
 		//onDrop Falling Animation
 		if(DropParachut && !Falling)
 		{
-			GameObject Object_parachuteObj = (GameObject)Instantiate(LostParachut,new Vector3(PlayerParachut.transform.position.x,PlayerParachut.transform.position.y, 0),Quaternion.identity);
+			GameObject Object_parachuteObj = Instantiate(LostParachut,new Vector3(PlayerParachut.transform.position.x,PlayerParachut.transform.position.y, 0),Quaternion.identity);
 			Object_parachuteObj.SetActive(true);
 			PlayerParachut.SetActive(false);
 			Falling = true;

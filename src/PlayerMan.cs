@@ -41,13 +41,13 @@ public class PlayerMan : MonoBehaviour {
 	            // If the parachute was still open it is thrown off first, matching a manual drop.
 	            if(!PSceneManagement._singelton.Falling)
 	            {
-	            	GameObject Object_parachuteObj = (GameObject)Instantiate(PSceneManagement._singelton.LostParachut,new Vector3(PSceneManagement._singelton.PlayerParachut.transform.position.x,PSceneManagement._singelton.PlayerParachut.transform.position.y, 0),Quaternion.identity);
+	            	GameObject Object_parachuteObj = Instantiate(PSceneManagement._singelton.LostParachut,new Vector3(PSceneManagement._singelton.PlayerParachut.transform.position.x,PSceneManagement._singelton.PlayerParachut.transform.position.y, 0),Quaternion.identity);
 	            	Object_parachuteObj.SetActive(true);
 	            	PSceneManagement._singelton.PlayerParachut.SetActive(false);
 	            	Destroy(Object_parachuteObj, 5);
 	            	PSceneManagement._singelton.Falling = true;
             	}
-            	GameObject newsplashEffect = (GameObject)Instantiate (PSceneManagement._singelton.PlayerSplashEff,new Vector3 (PSceneManagement._singelton.PlayerObj.transform.position.x,PSceneManagement._singelton.PlayerObj.transform.position.y,0), Quaternion.identity);
+            	GameObject newsplashEffect = Instantiate (PSceneManagement._singelton.PlayerSplashEff,new Vector3 (PSceneManagement._singelton.PlayerObj.transform.position.x,PSceneManagement._singelton.PlayerObj.transform.position.y,0), Quaternion.identity);
             	newsplashEffect.SetActive (true);
             	Destroy(newsplashEffect, 1.5f);		            
         
