@@ -225,8 +225,8 @@ public class PSceneManagement : MonoBehaviour {
         
         foreach (GameObject _plane in Planes)
         {
-            Plane _cloud_script = _plane.GetComponent<Plane>();
-            if(_cloud_script.leftArea)
+            Plane _plane_script = _plane.GetComponent<Plane>();
+            if(_plane_script.leftArea)
             {
                 deadPlanes.Add(_plane);
             }
@@ -234,10 +234,10 @@ public class PSceneManagement : MonoBehaviour {
         
         // Removals go through deadPlanes because Planes cannot be changed while the loop above
         // iterates it.
-        foreach (GameObject _deadCloud in deadPlanes)
+        foreach (GameObject _deadPlane in deadPlanes)
         {
-            Destroy(_deadCloud, 4);
-            Planes.Remove(_deadCloud);
+            Destroy(_deadPlane, 4);
+            Planes.Remove(_deadPlane);
             // Each plane passed earns the current fall speed, truncated: at FallSpeed 4.7 it adds
             // 4 points; nothing is added once the player is hidden.
             if(PlayerObj.activeSelf)
