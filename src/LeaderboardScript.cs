@@ -110,23 +110,23 @@ public class LeaderboardScript : MonoBehaviour {
         int SelectAchieve = 0;
         if (achievement== Achieve_Score100)
         {
-            SelectAchieve = 1;            
+            SelectAchieve = achieve100;            
         }
         else if (achievement == Achieve_Score300)
         {
-            SelectAchieve = 2;
+            SelectAchieve = achieve300;
         }
         else if (achievement == Achieve_Score900)
         {
-            SelectAchieve = 3;
+            SelectAchieve = achieve900;
         }
         else if (achievement == Achieve_Score2700)
         {
-            SelectAchieve = 4;
+            SelectAchieve = achieve2700;
         }
         else if (achievement == Achieve_Score8100)
         {
-            SelectAchieve = 5;
+            SelectAchieve = achieve8100;
         }
 
         // Only reports achievements above the stored rank, so lower ones already unlocked are not
