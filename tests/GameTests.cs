@@ -40,7 +40,7 @@ public class GameTests
     [Theory]
     [InlineData(0, true)]
     [InlineData(1, false)]
-    public void Job1_StartSetsAudioKeepsTheScreenAwakeAndGivesTwoSpares(int audio, bool muted)
+    public void StartSetsAudioKeepsTheScreenAwakeAndGivesTwoSpares(int audio, bool muted)
     {
         string status = Play(Start("audio=" + audio), "wait 0.5");
 
@@ -54,7 +54,7 @@ public class GameTests
     [InlineData(1, 2.5f)]
     [InlineData(2, 1.8f)]
     [InlineData(3, 0.8f)]
-    public void Job1And3_PlaneGapShrinksByAFifthDownToTheDifficultysShortest(int difficult, float shortest)
+    public void PlaneGapShrinksByAFifthDownToTheDifficultysShortest(int difficult, float shortest)
     {
         Example example = Start("difficult=" + difficult);
         HashSet<GameObject> seen = new HashSet<GameObject>();
@@ -71,7 +71,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job2_CloudsRiseFasterWhileFallingAndAreRemovedPastY8()
+    public void CloudsRiseFasterWhileFallingAndAreRemovedPastY8()
     {
         Example example = Start();
         example.Run("wait 0.6");
@@ -92,7 +92,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job3_PassingPlaneAddsTheFallSpeedAndShowsAPopupForOneSecond()
+    public void PassingPlaneAddsTheFallSpeedAndShowsAPopupForOneSecond()
     {
         Example example = Start();
         Assert.Contains(" score=0 ", Play(example, "wait 3.1"));
@@ -105,7 +105,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job4_DropThrowsTheParachuteOffAndTheBodySpinsFasterDown()
+    public void DropThrowsTheParachuteOffAndTheBodySpinsFasterDown()
     {
         Example example = Start();
         Assert.Contains(" falling=True ", Play(example, "wait 1", "tap btnDrop"));
@@ -120,7 +120,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job5_RaiseWithASpareReopensTheParachuteAndUnwinds()
+    public void RaiseWithASpareReopensTheParachuteAndUnwinds()
     {
         Example example = Start();
         // A raise with the parachute open and a drop while falling are used up: neither fires later.
@@ -148,7 +148,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job6_SpareParachuteRisesEveryTenSecondsAndIsCaughtOrGone()
+    public void SpareParachuteRisesEveryTenSecondsAndIsCaughtOrGone()
     {
         Example example = Start();
         example.Run("wait 10.1");
@@ -178,7 +178,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job7_TiltMovesThePlayerWithinTheCameraWidthIgnoringSmallTilts()
+    public void TiltMovesThePlayerWithinTheCameraWidthIgnoringSmallTilts()
     {
         Example example = Start();
         Assert.Contains(" x=0.00 ", Play(example, "tilt 0.1", "wait 1"));
@@ -187,7 +187,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job8_PlaneOnTheBoxScreamsAndOnTheBodyEndsTheGame()
+    public void PlaneOnTheBoxScreamsAndOnTheBodyEndsTheGame()
     {
         Example example = Start();
         Assert.Contains(" gameover=False ", Play(example, "wait 3.1", "hit Plane box"));
@@ -221,7 +221,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job9_GameOverShowsTheScoreAndReportsItAndItsAchievements()
+    public void GameOverShowsTheScoreAndReportsItAndItsAchievements()
     {
         Example example = Start("difficult=3");
         Play(example, "tap btnDrop", "wait 40", "hit Plane body");
@@ -279,7 +279,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job10_PlayAgainStartsANewRoundThatReportsAgain()
+    public void PlayAgainStartsANewRoundThatReportsAgain()
     {
         Example example = Start();
         Play(example, "wait 7", "hit Plane body", "wait 1");
@@ -299,7 +299,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job11_ScoreButtonShowsTheDifficultysLeaderboard()
+    public void ScoreButtonShowsTheDifficultysLeaderboard()
     {
         Play(Start("difficult=2"), "wait 7", "hit Plane body", "tap btnScore");
 
@@ -307,14 +307,14 @@ public class GameTests
     }
 
     [Fact]
-    public void Job12_MenuAsksForTheStartScreen()
+    public void MenuAsksForTheStartScreen()
     {
         Assert.False(Start().Run("tap btnMenu"));
         Assert.Equal("StartScreen", SceneManager.requestedScene);
     }
 
     [Fact]
-    public void Job13_SignsInAtStart()
+    public void SignsInAtStart()
     {
         Play(Start(), "wait 0.1");
 
